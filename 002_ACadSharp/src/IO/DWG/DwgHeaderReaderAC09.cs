@@ -10,8 +10,6 @@
 using ACadSharp.Tables;
 using ACadSharp.Tables.Collections;
 using ACadSharp.Header;
-using CSUtilities.Converters;
-using CSUtilities.Extensions;
 using System;
 using System.Linq;
 using ACadSharp.Types.Units;

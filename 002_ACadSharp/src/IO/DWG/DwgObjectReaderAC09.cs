@@ -17,7 +17,6 @@ using ACadSharp.Tables;
 using ACadSharp.Tables.Collections;
 using ACadSharp.XData;
 using CSMath;
-using CSUtilities.IO;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

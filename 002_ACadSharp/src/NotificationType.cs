@@ -1,0 +1,10 @@
+namespace ACadSharp
+{
+	public enum NotificationType
+	{
+		NotImplemented,
+		None,
+		Warning,
+		Error,
+	}
+}

@@ -1,0 +1,7 @@
+namespace ACadSharp
+{
+	public enum ObjectType
+	{
+		UNLISTED,
+	}
+}

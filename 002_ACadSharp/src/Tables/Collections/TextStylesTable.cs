@@ -1,0 +1,7 @@
+namespace ACadSharp.Tables.Collections
+{
+	public class TextStylesTable : Table<TextStyle>
+	{
+		public override string ObjectName => DxfFileToken.TableStyle;
+	}
+}

@@ -1,0 +1,7 @@
+namespace ACadSharp.Tables.Collections
+{
+	public class VPortsTable : Table<VPort>
+	{
+		public override string ObjectName => DxfFileToken.TableVport;
+	}
+}

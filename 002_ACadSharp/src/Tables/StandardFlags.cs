@@ -1,0 +1,9 @@
+using System;
+
+namespace ACadSharp.Tables
+{
+	[Flags]
+	public enum StandardFlags : short
+	{
+	}
+}

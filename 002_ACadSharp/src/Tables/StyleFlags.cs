@@ -1,0 +1,10 @@
+using System;
+
+namespace ACadSharp.Tables
+{
+	[Flags]
+	public enum StyleFlags : short
+	{
+		IsShape = 1,
+	}
+}

@@ -1,0 +1,6 @@
+namespace ACadSharp.Tables
+{
+	public enum ViewModeType
+	{
+	}
+}

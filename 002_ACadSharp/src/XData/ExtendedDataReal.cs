@@ -1,0 +1,9 @@
+namespace ACadSharp.XData
+{
+	public class ExtendedDataReal : ExtendedDataRecord<double>
+	{
+		public ExtendedDataReal(double value) : base(DxfCode.ExtendedDataReal, value)
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace ACadSharp.XData
+{
+	public class ExtendedDataString : ExtendedDataRecord<string>
+	{
+		public ExtendedDataString(string value) : base(DxfCode.ExtendedDataAsciiString, value)
+		{
+		}
+	}
+}

@@ -6,7 +6,7 @@ using CSMath;
 namespace ACadSharp.Blocks
 {
 	/// <summary>
-	/// The BLOCK entity that opens a block record's entities; BlockOwner is that record.
+	/// The BLOCK entity that opens a block record's entities; its owner is that record.
 	/// </summary>
 	[DxfName(DxfFileToken.Block)]
 	[DxfSubClass(DxfSubclassMarker.BlockBegin)]
@@ -15,8 +15,6 @@ namespace ACadSharp.Blocks
 		public override string ObjectName => DxfFileToken.Block;
 
 		public override string SubclassMarker => DxfSubclassMarker.BlockBegin;
-
-		public BlockRecord BlockOwner { get { return this.Owner as BlockRecord; } }
 
 		public XYZ BasePoint { get; set; }
 

@@ -1,7 +1,6 @@
 using ACadSharp.IO.DWG;
 using System;
 using System.IO;
-using System.Text;
 
 namespace ACadSharp.IO
 {
@@ -31,8 +30,6 @@ namespace ACadSharp.IO
 		/// </summary>
 		public CadDocument Read()
 		{
-			Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-
 			this._stream.Position = 0;
 			DwgStreamReaderAC09 reader = new DwgStreamReaderAC09(this._stream);
 			ACadVersion version = this.getVersion(reader.ReadFixedText(6));
@@ -46,24 +43,11 @@ namespace ACadSharp.IO
 			fileHeader.Read(reader);
 
 			CadDocument document = new CadDocument();
-			DwgDocumentBuilder builder = new DwgDocumentBuilder(version, document, this.Configuration);
+			DwgDocumentBuilder builder = new DwgDocumentBuilder(document, this.Configuration);
 			builder.OnNotification += this.onNotification;
 
-			DwgHeaderHandlesCollection handles = null;
-			try
-			{
-				new DwgHeaderReaderAC09(version, reader, fileHeader, document.Header).Read(out handles);
-			}
-			catch (Exception ex)
-			{
-				// The tables still read; only those described among the variables stay empty.
-				if (!this.Configuration.Failsafe)
-				{
-					throw;
-				}
-				this.onNotification(this, new NotificationEventArgs("Could not read the header variables", NotificationType.Error, ex));
-			}
-			builder.HeaderHandles = handles ?? new DwgHeaderHandlesCollection();
+			new DwgHeaderReaderAC09(version, reader, fileHeader, document.Header).Read(out DwgHeaderHandlesCollection handles);
+			builder.HeaderHandles = handles;
 
 			new DwgObjectReaderAC09(version, builder, reader, fileHeader).Read();
 

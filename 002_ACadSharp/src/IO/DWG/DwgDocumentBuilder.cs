@@ -14,10 +14,7 @@ namespace ACadSharp.IO.DWG
 
 		public List<CadBlockRecordTemplate> BlockRecordTemplates { get; } = new List<CadBlockRecordTemplate>();
 
-		/// <summary>
-		/// The version is not needed: the templates hold what differs between versions.
-		/// </summary>
-		public DwgDocumentBuilder(ACadVersion version, CadDocument document, DwgReaderConfiguration configuration) : base(document)
+		public DwgDocumentBuilder(CadDocument document, DwgReaderConfiguration configuration) : base(document)
 		{
 			this.Configuration = configuration;
 		}

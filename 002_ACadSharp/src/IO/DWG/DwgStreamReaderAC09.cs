@@ -12,9 +12,10 @@ namespace ACadSharp.IO.DWG
 	internal class DwgStreamReaderAC09
 	{
 		/// <summary>
-		/// Julian day number of 0001-01-01, the first day a DateTime holds.
+		/// Julian day number of 0001-01-01, the first day a DateTime holds; DxfWriter turns dates
+		/// back with it.
 		/// </summary>
-		private const int _julianDayOfDateTimeMin = 1721426;
+		internal const int JulianDayOfDateTimeMin = 1721426;
 
 		public Stream Stream { get; }
 
@@ -113,12 +114,12 @@ namespace ACadSharp.IO.DWG
 			int day = this.ReadInt();
 			int milliseconds = this.ReadInt();
 
-			if (day < _julianDayOfDateTimeMin || day - _julianDayOfDateTimeMin >= (DateTime.MaxValue - DateTime.MinValue).TotalDays)
+			if (day < JulianDayOfDateTimeMin || day - JulianDayOfDateTimeMin >= (DateTime.MaxValue - DateTime.MinValue).TotalDays)
 			{
 				return DateTime.MinValue;
 			}
 
-			return DateTime.MinValue.AddDays(day - _julianDayOfDateTimeMin).AddMilliseconds(milliseconds);
+			return DateTime.MinValue.AddDays(day - JulianDayOfDateTimeMin).AddMilliseconds(milliseconds);
 		}
 	}
 }

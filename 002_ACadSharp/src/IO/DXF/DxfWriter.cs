@@ -1,6 +1,7 @@
 using ACadSharp.Attributes;
 using ACadSharp.Entities;
 using ACadSharp.Header;
+using ACadSharp.IO.DWG;
 using ACadSharp.IO.DXF;
 using ACadSharp.Tables;
 using CSMath;
@@ -30,12 +31,6 @@ namespace ACadSharp.IO
 		{
 			public override string ObjectName => "DICTIONARY";
 		}
-
-		/// <summary>
-		/// Julian day number of 0001-01-01, the first day of <see cref="DateTime"/>, as the DWG
-		/// reader counts it, so a date is written back as the day and milliseconds it was read from.
-		/// </summary>
-		private const double _julianOffset = 1721426;
 
 		private readonly Stream _stream;
 		private readonly CadDocument _document;
@@ -194,7 +189,7 @@ namespace ACadSharp.IO
 					this.write(codes[0], color.Index);
 					break;
 				case DateTime date:
-					this.write(codes[0], date.Ticks / TimeSpan.TicksPerDay + _julianOffset + date.TimeOfDay.TotalMilliseconds / 86400000);
+					this.write(codes[0], date.Ticks / TimeSpan.TicksPerDay + DwgStreamReaderAC09.JulianDayOfDateTimeMin + date.TimeOfDay.TotalMilliseconds / 86400000);
 					break;
 				case TimeSpan span:
 					this.write(codes[0], span.TotalDays);

@@ -213,7 +213,7 @@ internal class Program
 		}
 		notes.Add($"F decoded \\U+ strings: {decoded}; decoded table names: {names}; stashed true colors restored: {stashed}; mtext with background fill: {bg.Count}; byblock opaque -> bylayer: {transp}");
 		// document custom properties, written as $CUSTOMPROPERTYTAG/$CUSTOMPROPERTY header pairs;
-		// entries whose key or value contains a line break are skipped
+		// entries whose key or value contains a line break once decoded are skipped
 		var userProps = new List<KeyValuePair<string, string>>();
 		try
 		{
@@ -222,8 +222,8 @@ internal class Program
 			Dictionary<string, string> customProps = doc.SummaryInfo?.Properties;
 			if (customProps != null)
 				foreach (KeyValuePair<string, string> kv in customProps)
-					if (!string.IsNullOrEmpty(kv.Key) && kv.Key.IndexOfAny(new[] { '\r', '\n' }) < 0 &&
-					    (kv.Value ?? "").IndexOfAny(new[] { '\r', '\n' }) < 0)
+					if (!string.IsNullOrEmpty(kv.Key) && Dec(kv.Key).IndexOfAny(new[] { '\r', '\n' }) < 0 &&
+					    Dec(kv.Value ?? "").IndexOfAny(new[] { '\r', '\n' }) < 0)
 						userProps.Add(new KeyValuePair<string, string>(Dec(kv.Key), Dec(kv.Value ?? "")));
 		}
 		catch (Exception e) { notes.Add("F custom properties skipped: " + e.GetType().Name); }
@@ -265,7 +265,7 @@ internal class Program
 					injected++;
 				}
 			}
-			bool inHeader = false, hasCustom = false;
+			bool inHeader = false, hasCustom = false, inObjects = false;
 			string prevCode = null, prevVal = null;
 			// The loop steps by two because text DXF is strictly code/value line pairs; a trailing
 			// unpaired line is copied after the loop.
@@ -291,12 +291,13 @@ internal class Program
 						}
 				}
 				if (code == "2" && prevCode == "0" && prevVal == "SECTION" && val.Trim() == "HEADER") inHeader = true;
+				if (code == "2" && prevCode == "0" && prevVal == "SECTION") inObjects = val.Trim() == "OBJECTS";
 				prevCode = code; prevVal = val.Trim();
 				// Any new group 0 ends the previous entity, so pending background groups are
 				// flushed before the next entity's lines are copied.
 				if (code == "0") { Flush(); type = val.Trim(); h = 0; inEnt = bgPending = false; inEnt = type != "SECTION" && type != "ENDSEC" && type != "EOF"; }
 				else if (code == "5" && inEnt && h == 0 && ulong.TryParse(val.Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out ulong v)) h = v;
-				else if (code == "39" && inEnt && double.TryParse(val.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out double th) && th == 0)
+				else if (code == "39" && inEnt && !inObjects && double.TryParse(val.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out double th) && th == 0)
 				{
 					// a zero thickness is the default, so the group is left out
 					dropped++; continue;

@@ -60,13 +60,15 @@ internal static class Program
             phaseTimer.Restart();
             using (var writer = new DxfWriter(output, doc, false))
                 writer.Write();
-            RepairAnnotationHatchTransparency(output);
+            var repairedHatches = RepairAnnotationHatchTransparency(output);
             var writeMilliseconds = phaseTimer.ElapsedMilliseconds;
             // Treats a missing or empty output as a failure even when the writer did not throw, so
             // such runs end with exit code 10.
             if (!File.Exists(output) || new FileInfo(output).Length == 0)
                 throw new IOException("ACadSharp completed without producing a usable DXF file.");
             Console.Write($"Conversion complete. {new FileInfo(input).Length:N0} byte DWG -> {new FileInfo(output).Length:N0} byte DXF. Integrity: {sourceEntities:N0} source model-space entities -> {outputEntities:N0} translated entities. Native BLOCK/INSERT and DIMENSION structure preserved for Galmevik import");
+            if (repairedHatches > 0)
+                Console.Write($". Restored explicit transparency on {repairedHatches} annotation hatch(es)");
             if (Notifications.Count > 0)
                 Console.Write($". ACadSharp reported {Notifications.Count} notification(s): {string.Join(" | ", Notifications.Take(8))}");
             Console.Write($". Timing: DWG read {readMilliseconds / 1000.0:F1}s, model preservation {preserveMilliseconds / 1000.0:F1}s, DXF write {writeMilliseconds / 1000.0:F1}s, total {totalTimer.Elapsed.TotalSeconds:F1}s");
@@ -81,7 +83,7 @@ internal static class Program
         }
     }
 
-    private static void RepairAnnotationHatchTransparency(string dxfPath)
+    private static int RepairAnnotationHatchTransparency(string dxfPath)
     {
         var lines = File.ReadAllLines(dxfPath);
         var output = new List<string>(lines.Length);
@@ -144,8 +146,7 @@ internal static class Program
         // Overwrites the file that DxfWriter just produced, so this must run after the writer is
         // disposed.
         File.WriteAllLines(dxfPath, output);
-        if (repairedHatches > 0)
-            Console.Write($". Restored explicit transparency on {repairedHatches} annotation hatch(es)");
+        return repairedHatches;
     }
 
     private static void FlattenForGalmevik(ACadSharp.CadDocument doc)

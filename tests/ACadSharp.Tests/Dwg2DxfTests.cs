@@ -46,7 +46,10 @@ namespace ACadSharp.Tests
 
 			Assert.Equal(0, code);
 			Assert.Contains("OK src=AC1009 out=AC1009 ", output);
-			Assert.Equal("AC1009", DxfPairs.After(DxfPairs.ReadText(dir.File("out.dxf")), 9, "$ACADVER"));
+			List<(int Code, object Value)> pairs = DxfPairs.ReadText(dir.File("out.dxf"));
+			Assert.Equal("AC1009", DxfPairs.After(pairs, 9, "$ACADVER"));
+			// the drawing's PSLTSCALE 1 (viewport scaling) is written back as it was read
+			Assert.Equal("1", DxfPairs.After(pairs, 9, "$PSLTSCALE"));
 		}
 
 		[Fact]

@@ -1,4 +1,5 @@
 using ACadSharp.Entities;
+using ACadSharp.Header;
 using ACadSharp.IO;
 using ACadSharp.Tables;
 using ACadSharp.XData;
@@ -34,6 +35,7 @@ namespace ACadSharp.Tests
 			// among the last header variables: the whole block was read in step
 			Assert.Equal(0.09, doc.Header.DimensionLineGap);
 			Assert.Equal(16, doc.Header.MaxViewportCount);
+			Assert.Equal(SpaceLineTypeScaling.Viewport, doc.Header.PaperSpaceLineTypeScaling);
 			Assert.True(doc.Layers.TryGetValue("Fl\\U+00E4che", out Layer layer));
 			Assert.Equal(1, layer.Color.Index);
 			Assert.Equal("DASHED", layer.LineType.Name);
@@ -51,6 +53,17 @@ namespace ACadSharp.Tests
 			KeyValuePair<AppId, ExtendedData> xdata = Assert.Single(doc.Entities.OfType<Line>().First().ExtendedData);
 			Assert.Equal("ACAD", xdata.Key.Name);
 			Assert.Equal(new object[] { "RTTcAl", (short)1, unchecked((int)0xC2FF8000) }, xdata.Value.Records.Select(r => r.RawValue));
+		}
+
+		[Fact]
+		public void ReadsElevationBeforeThickness()
+		{
+			R12Drawing drawing = new R12Drawing();
+			drawing.Entities.Add(R12Drawing.Entity(R12Drawing.CIRCLE, new R12Drawing.W().D(1, 1, 3), elevation: 2.0, thickness: 10.0));
+
+			Circle circle = Read(drawing).Entities.OfType<Circle>().Last();
+
+			Assert.Equal((2.0, 10.0), (circle.Center.Z, circle.Thickness));
 		}
 
 		[Fact]

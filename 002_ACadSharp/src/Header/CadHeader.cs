@@ -34,7 +34,7 @@ namespace ACadSharp.Header
 		[CadSystemVariable("$TEXTSIZE", 40)] public double TextHeightDefault { get; set; } = 0.2;
 		[CadSystemVariable("$TRACEWID", 40)] public double TraceWidthDefault { get; set; } = 0.05;
 		[CadSystemVariable("$CLAYER", 8)] public string CurrentLayerName { get; set; } = "0";
-		[CadSystemVariable("$PSLTSCALE", 70)] public SpaceLineTypeScaling PaperSpaceLineTypeScaling { get; set; } = SpaceLineTypeScaling.Normal;
+		[CadSystemVariable("$PSLTSCALE", 70)] public SpaceLineTypeScaling PaperSpaceLineTypeScaling { get; set; } = SpaceLineTypeScaling.Viewport;
 		[CadSystemVariable("$TREEDEPTH", 70)] public short SpatialIndexMaxTreeDepth { get; set; } = 3020;
 		[CadSystemVariable("$LUNITS", 70)] public LinearUnitFormat LinearUnitFormat { get; set; } = LinearUnitFormat.Decimal;
 		[CadSystemVariable("$LUPREC", 70)] public short LinearUnitPrecision { get; set; } = 4;

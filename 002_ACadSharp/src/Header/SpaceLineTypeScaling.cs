@@ -8,11 +8,11 @@ namespace ACadSharp.Header
 		/// <summary>
 		/// Each viewport scales line types by its own magnification.
 		/// </summary>
-		Viewport = 0,
+		Viewport = 1,
 
 		/// <summary>
 		/// No special line type scaling.
 		/// </summary>
-		Normal = 1,
+		Normal = 0,
 	}
 }

@@ -89,8 +89,8 @@ namespace ACadSharp.IO.DWG
 			short treeDepth = _reader.ReadShort();
 			if (R11Plus)
 			{
-				// A nonzero value maps to Normal and zero maps to Viewport.
-				_header.PaperSpaceLineTypeScaling = paperSpaceLineTypeScaling != 0 ? SpaceLineTypeScaling.Normal : SpaceLineTypeScaling.Viewport;
+				// A nonzero value maps to Viewport and zero maps to Normal.
+				_header.PaperSpaceLineTypeScaling = paperSpaceLineTypeScaling != 0 ? SpaceLineTypeScaling.Viewport : SpaceLineTypeScaling.Normal;
 				_header.SpatialIndexMaxTreeDepth = treeDepth;
 			}
 			_reader.ReadShort();

@@ -619,15 +619,15 @@ namespace ACadSharp.IO.DWG
 			//in AC1009 unused in linetype, and every entity has thickness. 
 			if (this.R11Plus)
 			{
-				// R11 files store thickness before elevation; older files store elevation first.
-				if (hasThickness)
-				{
-					this._entityThickness = this._reader.ReadDouble();
-				}
-
+				// R11 files store elevation before thickness, as older files do.
 				if (hasElevation)
 				{
 					this._entityElevation = this._reader.ReadDouble();
+				}
+
+				if (hasThickness)
+				{
+					this._entityThickness = this._reader.ReadDouble();
 				}
 			}
 			else

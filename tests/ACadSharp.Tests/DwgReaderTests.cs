@@ -67,6 +67,34 @@ namespace ACadSharp.Tests
 		}
 
 		[Fact]
+		public void ReadsR9HeaderWithoutR10Part()
+		{
+			CadDocument doc = Read(new R12Drawing { Version = "AC1004" });
+
+			// the entities follow MIRRTEXT, so the R10 variables keep their defaults
+			CadHeader defaults = new CadHeader();
+			Assert.Equal((defaults.ModelSpaceOrigin, defaults.SplineType), (doc.Header.ModelSpaceOrigin, doc.Header.SplineType));
+			Assert.Equal(8, doc.Entities.Count);
+		}
+
+		[Fact]
+		public void ReadsR10LineTypeByBlock()
+		{
+			R12Drawing drawing = new R12Drawing { Version = "AC1006" };
+			drawing.Entities.Add(R12Drawing.Entity(R12Drawing.LINE, new R12Drawing.W().D(0, 0, 5, 5), lineType: 255));
+
+			Assert.Equal("ByBlock", Read(drawing).Entities.OfType<Line>().Last().LineType.Name);
+		}
+
+		[Fact]
+		public void NumbersBareAnonymousBlockName()
+		{
+			Dimension dimension = Read(new R12Drawing { DimensionBlockName = "*D" }).Entities.OfType<Dimension>().Single();
+
+			Assert.Equal("*D1", dimension.Block.Name);
+		}
+
+		[Fact]
 		public void RefusesAC1012()
 		{
 			NotSupportedException ex = Assert.Throws<NotSupportedException>(() => Read(new R12Drawing { Version = "AC1012" }));

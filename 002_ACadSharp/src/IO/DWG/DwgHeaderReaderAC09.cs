@@ -189,40 +189,46 @@ namespace ACadSharp.IO.DWG
 			_header.ChamferDistance1 = _reader.ReadDouble();
 			_header.ChamferDistance2 = _reader.ReadDouble();
 			_header.MirrorText = _reader.ReadShort() != 0;
-			// Stores the UCS descriptor that getEntryHandle later uses to resolve both UCS
-			// indexes.
-			readTableDescriptor("UCS");
-			_reader.ReadShort();
-			_header.ModelSpaceOrigin = _reader.Read3RawDouble();
-			_header.ModelSpaceXAxis = _reader.Read3RawDouble();
-			_header.ModelSpaceYAxis = _reader.Read3RawDouble();
-			_reader.Read3RawDouble();
-			_reader.ReadDouble();
-			_reader.ReadDouble();
-			_reader.ReadDouble();
-			_reader.ReadDouble();
-			_reader.ReadShort();
-			_header.DimensionTextOutsideExtensions = _reader.ReadByte() != 0;
-			_header.DimensionBlockNameFirst = _reader.ReadFixedText(33);
-			_header.DimensionBlockNameSecond = _reader.ReadFixedText(33);
-			_header.DimensionSeparateArrowBlocks = _reader.ReadByte() != 0;
-			_header.DimensionTextInsideExtensions = _reader.ReadByte() != 0;
-			_header.DimensionSuppressOutsideExtensions = _reader.ReadByte() != 0;
-			_header.DimensionTextVerticalPosition = _reader.ReadDouble();
-			_reader.ReadFixedText(33);
-			_reader.ReadShort();
-			_reader.ReadBytes(8);
-			_header.SurfaceDensityU = _reader.ReadShort();
-			_header.SurfaceDensityV = _reader.ReadShort();
-			_header.SurfaceType = _reader.ReadShort();
-			_header.SurfaceMeshTabulationCount1 = _reader.ReadShort();
-			_header.SurfaceMeshTabulationCount2 = _reader.ReadShort();
-			readTableDescriptor("VPORT");
-			_reader.ReadShort();
-			_header.SplineType = (SplineType)_reader.ReadShort();
-			_reader.ReadShort();
-			// Index into the UCS table just described, resolved at the end.
-			short modelSpaceUcsHandle = _reader.ReadShort();
+			// R9 files end the shared block after MIRRTEXT; the rest of it starts with R10, so the
+			// model space UCS index stays -1 and resolves to no handle.
+			short modelSpaceUcsHandle = -1;
+			if (_version >= ACadVersion.AC1006)
+			{
+				// Stores the UCS descriptor that getEntryHandle later uses to resolve both UCS
+				// indexes.
+				readTableDescriptor("UCS");
+				_reader.ReadShort();
+				_header.ModelSpaceOrigin = _reader.Read3RawDouble();
+				_header.ModelSpaceXAxis = _reader.Read3RawDouble();
+				_header.ModelSpaceYAxis = _reader.Read3RawDouble();
+				_reader.Read3RawDouble();
+				_reader.ReadDouble();
+				_reader.ReadDouble();
+				_reader.ReadDouble();
+				_reader.ReadDouble();
+				_reader.ReadShort();
+				_header.DimensionTextOutsideExtensions = _reader.ReadByte() != 0;
+				_header.DimensionBlockNameFirst = _reader.ReadFixedText(33);
+				_header.DimensionBlockNameSecond = _reader.ReadFixedText(33);
+				_header.DimensionSeparateArrowBlocks = _reader.ReadByte() != 0;
+				_header.DimensionTextInsideExtensions = _reader.ReadByte() != 0;
+				_header.DimensionSuppressOutsideExtensions = _reader.ReadByte() != 0;
+				_header.DimensionTextVerticalPosition = _reader.ReadDouble();
+				_reader.ReadFixedText(33);
+				_reader.ReadShort();
+				_reader.ReadBytes(8);
+				_header.SurfaceDensityU = _reader.ReadShort();
+				_header.SurfaceDensityV = _reader.ReadShort();
+				_header.SurfaceType = _reader.ReadShort();
+				_header.SurfaceMeshTabulationCount1 = _reader.ReadShort();
+				_header.SurfaceMeshTabulationCount2 = _reader.ReadShort();
+				readTableDescriptor("VPORT");
+				_reader.ReadShort();
+				_header.SplineType = (SplineType)_reader.ReadShort();
+				_reader.ReadShort();
+				// Index into the UCS table just described, resolved at the end.
+				modelSpaceUcsHandle = _reader.ReadShort();
+			}
 			// Files declaring fewer than 160 header variables end the shared block here, so the
 			// APPID descriptor and world-view flag are left unread.
 			if (_fileHeader.HeaderVariablesCount >= 160)
@@ -297,12 +303,12 @@ namespace ACadSharp.IO.DWG
 		}
 
 		/// <summary>
-		/// 32766 means ByBlock in every version; 255 means it only before AC1006. For example, 255
-		/// gives true for AC1004 and false for AC1009.
+		/// 32766 means ByBlock in every version; 255 means it only before AC1009, whose entities
+		/// hold the index in one byte. For example, 255 gives true for AC1006 and false for AC1009.
 		/// </summary>
 		public static bool IsByBlockLineType(ACadVersion version, int index)
 		{
-			return index == 32766 || (version < ACadVersion.AC1006 && index == 255);
+			return index == 32766 || (version < ACadVersion.AC1009 && index == 255);
 		}
 
 		/// <summary>

@@ -2106,6 +2106,13 @@ namespace ACadSharp.IO.DWG
 				return null;
 			}
 
+			// Anonymous blocks may be stored without their number, as *D; the table index keeps
+			// their names apart, so *D at index 3 becomes *D3.
+			if ((flags & 1) != 0 && blockRecord.Name.Length == 2 && blockRecord.Name[0] == '*')
+			{
+				blockRecord.Name += index;
+			}
+
 			this._blockRecords.Add(index, template);
 			this._builder.BlockRecordTemplates.Add(template);
 

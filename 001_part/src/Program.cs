@@ -222,9 +222,11 @@ internal class Program
 			Dictionary<string, string> customProps = doc.SummaryInfo?.Properties;
 			if (customProps != null)
 				foreach (KeyValuePair<string, string> kv in customProps)
-					if (!string.IsNullOrEmpty(kv.Key) && Dec(kv.Key).IndexOfAny(new[] { '\r', '\n' }) < 0 &&
-					    Dec(kv.Value ?? "").IndexOfAny(new[] { '\r', '\n' }) < 0)
-						userProps.Add(new KeyValuePair<string, string>(Dec(kv.Key), Dec(kv.Value ?? "")));
+				{
+					string key = Dec(kv.Key), value = Dec(kv.Value ?? "");
+					if (!string.IsNullOrEmpty(key) && key.IndexOfAny(new[] { '\r', '\n' }) < 0 && value.IndexOfAny(new[] { '\r', '\n' }) < 0)
+						userProps.Add(new KeyValuePair<string, string>(key, value));
+				}
 		}
 		catch (Exception e) { notes.Add("F custom properties skipped: " + e.GetType().Name); }
 		try

@@ -617,30 +617,15 @@ namespace ACadSharp.IO.DWG
 			bool hasThickness = (this._entityFlags & _hasThickness) != 0;
 
 			//in AC1009 unused in linetype, and every entity has thickness. 
-			if (this.R11Plus)
+			// Every version stores elevation before thickness.
+			if (hasElevation)
 			{
-				// R11 files store elevation before thickness, as older files do.
-				if (hasElevation)
-				{
-					this._entityElevation = this._reader.ReadDouble();
-				}
-
-				if (hasThickness)
-				{
-					this._entityThickness = this._reader.ReadDouble();
-				}
+				this._entityElevation = this._reader.ReadDouble();
 			}
-			else
-			{
-				if (hasElevation)
-				{
-					this._entityElevation = this._reader.ReadDouble();
-				}
 
-				if (hasThickness)
-				{
-					this._entityThickness = this._reader.ReadDouble();
-				}
+			if (hasThickness)
+			{
+				this._entityThickness = this._reader.ReadDouble();
 			}
 
 			if ((this._entityFlags & _hasHandle) != 0)

@@ -79,7 +79,7 @@ namespace ACadSharp.IO.DWG
 			_header.TraceWidthDefault = _reader.ReadDouble();
 			// Holds a position in the LAYER table, not a handle; it is resolved after the whole
 			// block is read.
-			short clayerHandle = _reader.ReadShort();
+			short currentLayerIndex = _reader.ReadShort();
 			_reader.ReadInt();
 			_reader.ReadInt();
 			_reader.ReadShort();
@@ -104,7 +104,7 @@ namespace ACadSharp.IO.DWG
 			_header.AngularUnit = (AngularUnitFormat)_reader.ReadShort();
 			_header.AngularUnitPrecision = _reader.ReadShort();
 			// Index into the STYLE table, resolved into a handle at the end.
-			short textStyleHandle2 = _reader.ReadShort();
+			short textStyleIndex = _reader.ReadShort();
 			// Goes through ushort so the 16 bits are taken as unsigned; a raw value of -1 becomes
 			// 65535 before the enum cast.
 			_header.ObjectSnapMode = (ObjectSnapMode)(ushort)_reader.ReadShort();
@@ -191,7 +191,7 @@ namespace ACadSharp.IO.DWG
 			_header.MirrorText = _reader.ReadShort() != 0;
 			// R9 files end the shared block after MIRRTEXT; the rest of it starts with R10, so the
 			// model space UCS index stays -1 and resolves to no handle.
-			short modelSpaceUcsHandle = -1;
+			short modelSpaceUcsIndex = -1;
 			if (_version >= ACadVersion.AC1006)
 			{
 				// Stores the UCS descriptor that getEntryHandle later uses to resolve both UCS
@@ -227,7 +227,7 @@ namespace ACadSharp.IO.DWG
 				_header.SplineType = (SplineType)_reader.ReadShort();
 				_reader.ReadShort();
 				// Index into the UCS table just described, resolved at the end.
-				modelSpaceUcsHandle = _reader.ReadShort();
+				modelSpaceUcsIndex = _reader.ReadShort();
 			}
 			// Files declaring fewer than 160 header variables end the shared block here, so the
 			// APPID descriptor and world-view flag are left unread.
@@ -238,7 +238,7 @@ namespace ACadSharp.IO.DWG
 			}
 			// Starts at -1 so getEntryHandle returns null for the paper space UCS when the R11
 			// block is absent.
-			short paperSpaceUcsHandle = -1;
+			short paperSpaceUcsIndex = -1;
 			if (R11Plus)
 			{
 				_reader.ReadShort();
@@ -264,7 +264,7 @@ namespace ACadSharp.IO.DWG
 				_header.PaperSpaceUcsOrigin = _reader.Read3RawDouble();
 				_header.PaperSpaceUcsXAxis = _reader.Read3RawDouble();
 				_header.PaperSpaceUcsYAxis = _reader.Read3RawDouble();
-				paperSpaceUcsHandle = _reader.ReadShort();
+				paperSpaceUcsIndex = _reader.ReadShort();
 				_header.ShowModelSpace = _reader.ReadShort() != 0;
 				_header.PaperSpaceLimitsChecking = _reader.ReadShort() != 0;
 				_reader.ReadShort();
@@ -286,10 +286,10 @@ namespace ACadSharp.IO.DWG
 			}
 			// Resolved only after the pass, because the UCS descriptor these lookups need is read
 			// partway through the block.
-			headerHandles.CLAYER = getEntryHandle("LAYER", clayerHandle);
-			headerHandles.TEXTSTYLE = getEntryHandle("STYLE", textStyleHandle2);
-			headerHandles.UCSNAME_MSPACE = getEntryHandle("UCS", modelSpaceUcsHandle);
-			headerHandles.UCSNAME_PSPACE = getEntryHandle("UCS", paperSpaceUcsHandle);
+			headerHandles.CLAYER = getEntryHandle("LAYER", currentLayerIndex);
+			headerHandles.TEXTSTYLE = getEntryHandle("STYLE", textStyleIndex);
+			headerHandles.UCSNAME_MSPACE = getEntryHandle("UCS", modelSpaceUcsIndex);
+			headerHandles.UCSNAME_PSPACE = getEntryHandle("UCS", paperSpaceUcsIndex);
 			// Model and paper space handles come straight from the file header, with no table
 			// lookup.
 			headerHandles.MODEL_SPACE = _fileHeader.ModelSpaceHandle;
@@ -317,7 +317,7 @@ namespace ACadSharp.IO.DWG
 		/// </summary>
 		private ulong? getEntryHandle(string table, int index)
 		{
-			if (index >= 0 && _fileHeader.Tables.TryGetValue(table, out var value) && index < value.Count)
+			if (index >= 0 && _fileHeader.Tables.TryGetValue(table, out var descriptor) && index < descriptor.Count)
 			{
 				return _fileHeader.GetEntryHandle(table, index);
 			}
@@ -330,12 +330,12 @@ namespace ACadSharp.IO.DWG
 		/// </summary>
 		private void readTableDescriptor(string name)
 		{
-			DwgFileHeaderAC09.TableDescriptor value = default(DwgFileHeaderAC09.TableDescriptor);
-			value.ItemSize = _reader.ReadShort();
-			value.Count = _reader.ReadShort();
+			DwgFileHeaderAC09.TableDescriptor descriptor = default;
+			descriptor.ItemSize = _reader.ReadShort();
+			descriptor.Count = _reader.ReadShort();
 			_reader.ReadShort();
-			value.Seeker = _reader.ReadInt();
-			_fileHeader.Tables[name] = value;
+			descriptor.Seeker = _reader.ReadInt();
+			_fileHeader.Tables[name] = descriptor;
 		}
 
 		/// <summary>
@@ -344,13 +344,13 @@ namespace ACadSharp.IO.DWG
 		/// </summary>
 		private TimeSpan readTimeSpan()
 		{
-			int num = _reader.ReadInt();
-			int num2 = _reader.ReadInt();
-			if (num < 0 || num2 < 0)
+			int days = _reader.ReadInt();
+			int milliseconds = _reader.ReadInt();
+			if (days < 0 || milliseconds < 0)
 			{
 				return TimeSpan.Zero;
 			}
-			return TimeSpan.FromDays(num) + TimeSpan.FromMilliseconds(num2);
+			return TimeSpan.FromDays(days) + TimeSpan.FromMilliseconds(milliseconds);
 		}
 	}
 }

@@ -395,10 +395,9 @@ namespace ACadSharp.IO.DWG
 							this._builder.Notify($"Could not read the entity {(EntityType)type} at {position}", NotificationType.Error, ex);
 						}
 
-						CadEntityTemplate entityTemplate = template as CadEntityTemplate;
 						// ENDBLK closes a block chain. In model space an ENDBLK does not stop the
 						// walk.
-						if (owner != this._modelSpaceTemplate && entityTemplate?.CadObject is BlockEnd)
+						if (owner != this._modelSpaceTemplate && template?.CadObject is BlockEnd)
 						{
 							//Finish reading the block
 							this._complexOwner = null;
@@ -633,7 +632,7 @@ namespace ACadSharp.IO.DWG
 				//The handles are not readed here, they are read in order
 				byte handleSize = this._reader.ReadByte();
 				// The handle bytes are consumed only to move the reader past them.
-				byte[] bytes = this._reader.ReadBytes(handleSize);
+				this._reader.ReadBytes(handleSize);
 			}
 
 			if ((entityUnknownFlags & _hasViewport) != 0)
@@ -732,8 +731,8 @@ namespace ACadSharp.IO.DWG
 						record = new ExtendedDataLayer(this.getEntryHandle("LAYER", this._reader.ReadShort()).GetValueOrDefault());
 						break;
 					case DxfCode.ExtendedDataBinaryChunk:
-						byte lenght = this._reader.ReadByte();
-						record = new ExtendedDataBinaryChunk(this._reader.ReadBytes(lenght));
+						byte chunkLength = this._reader.ReadByte();
+						record = new ExtendedDataBinaryChunk(this._reader.ReadBytes(chunkLength));
 						break;
 					case DxfCode.ExtendedDataHandle:
 						ulong value = 0;
@@ -1049,7 +1048,7 @@ namespace ACadSharp.IO.DWG
 		private CadTemplate readDimension()
 		{
 			short styleIndex = this._reader.ReadShort();
-			XYZ defintionPoint = this._reader.Read3RawDouble();
+			XYZ definitionPoint = this._reader.Read3RawDouble();
 			XYZ middleTextPoint = this.readPlanePoint();
 			XYZ insertionPoint = this.hasOption(1) ? this.readPlanePoint() : XYZ.Zero;
 			// Without option 2 the type is 0, which takes the linear branch of the switch below.
@@ -1145,7 +1144,7 @@ namespace ACadSharp.IO.DWG
 			this.readCommonEntityData(template);
 
 			dimension.Flags = type;
-			dimension.DefinitionPoint = defintionPoint;
+			dimension.DefinitionPoint = definitionPoint;
 			dimension.TextMiddlePoint = middleTextPoint;
 			dimension.InsertionPoint = insertionPoint;
 			dimension.Text = text;
@@ -1353,10 +1352,10 @@ namespace ACadSharp.IO.DWG
 				polyline.Normal = this._reader.Read3RawDouble();
 
 			//PolygonMesh fields
-			short meshMVertexCount = this.hasOption(16) ? this._reader.ReadShort() : (short)0;//meshMVertexCount
-			short meshNVertexCount = this.hasOption(32) ? this._reader.ReadShort() : (short)0;//meshNVertexCount
-			short meshMDensity = this.hasOption(64) ? this._reader.ReadShort() : (short)0;//meshMDensity
-			short meshNDensity = this.hasOption(128) ? this._reader.ReadShort() : (short)0;//meshNDensity
+			short meshMVertexCount = this.hasOption(16) ? this._reader.ReadShort() : (short)0;
+			short meshNVertexCount = this.hasOption(32) ? this._reader.ReadShort() : (short)0;
+			short meshMDensity = this.hasOption(64) ? this._reader.ReadShort() : (short)0;
+			short meshNDensity = this.hasOption(128) ? this._reader.ReadShort() : (short)0;
 
 			if (this.hasOption(256))
 				polyline.SmoothSurface = (SmoothSurfaceType)this._reader.ReadShort();
@@ -1410,7 +1409,7 @@ namespace ACadSharp.IO.DWG
 			shape.Size = this._reader.ReadDouble();
 			// The shape number is a single byte; the builder resolves it against the shape file
 			// referenced below.
-			template.ShapeIndex = (ushort)this._reader.ReadByte();
+			template.ShapeIndex = this._reader.ReadByte();
 			shape.Thickness = this._entityThickness;
 
 			if (this.hasOption(1))
@@ -1780,7 +1779,7 @@ namespace ACadSharp.IO.DWG
 				this._reader.ReadShort();
 			}
 
-			entry.Flags = (StandardFlags)(short)(flags & 0x7F);
+			entry.Flags = (StandardFlags)(flags & 0x7F);
 
 			if (!string.IsNullOrWhiteSpace(name))
 			{
@@ -1836,11 +1835,11 @@ namespace ACadSharp.IO.DWG
 			if (!this.readEntryCommonData(layer))
 				return null;
 
-			short num = this._reader.ReadShort();
+			short color = this._reader.ReadShort();
 			// The sign of the color carries the on/off state: -7 gives a layer that is off with
 			// color 7.
-			layer.IsOn = num >= 0;
-			layer.Color = new Color(Math.Abs(num));
+			layer.IsOn = color >= 0;
+			layer.Color = new Color(Math.Abs(color));
 
 			short linetypeIndex = this._reader.ReadShort();
 			template.LineTypeHandle = this.getEntryHandle("LTYPE", linetypeIndex);

@@ -169,11 +169,10 @@ namespace ACadSharp.IO.DWG
 			}
 
 			BinaryReader r = new BinaryReader(_stream, Encoding.ASCII, true);
-			int page0Version = r.ReadInt32();
+			int entryCount = r.ReadInt32();
 			r.ReadInt32();
-			// The first field is used as the entry count; each entry is 12 bytes of segment, local
-			// offset and schema index.
-			for (int i = 0; i < page0Version; i++)
+			// Each entry is 12 bytes of segment, local offset and schema index.
+			for (int i = 0; i < entryCount; i++)
 			{
 				uint dataSeg = r.ReadUInt32();
 				uint localOffset = r.ReadUInt32();

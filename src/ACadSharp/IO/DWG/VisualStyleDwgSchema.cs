@@ -1,5 +1,3 @@
-using ACadSharp.IO.DWG;
-
 namespace ACadSharp.IO.DWG
 {
 	internal static class VisualStyleDwgSchema

@@ -1,4 +1,3 @@
-using ACadSharp.Entities;
 using ACadSharp.Objects;
 using System;
 

@@ -538,7 +538,7 @@ namespace ACadSharp.IO.DWG
 					ot.OwnedObjectsHandlers.Add(template.CadObject.Handle);
 
 					//Linking for variable objects
-					if (template is CadPolyLineTemplate || (template is CadInsertTemplate && (this._entityFlags & 0x80) != 0))
+					if (template is CadPolyLineTemplate || (template is CadInsertTemplate && (this._entityFlags & _hasAttributes) != 0))
 					{
 						this._complexOwner = (ICadOwnerTemplate)template;
 					}

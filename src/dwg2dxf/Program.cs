@@ -297,7 +297,7 @@ internal class Program
 				prevCode = code; prevVal = val.Trim();
 				// Any new group 0 ends the previous entity, so pending background groups are
 				// flushed before the next entity's lines are copied.
-				if (code == "0") { Flush(); type = val.Trim(); h = 0; inEnt = bgPending = false; inEnt = type != "SECTION" && type != "ENDSEC" && type != "EOF"; }
+				if (code == "0") { Flush(); type = val.Trim(); h = 0; bgPending = false; inEnt = type != "SECTION" && type != "ENDSEC" && type != "EOF"; }
 				else if (code == "5" && inEnt && h == 0 && ulong.TryParse(val.Trim(), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out ulong v)) h = v;
 				else if (code == "39" && inEnt && !inObjects && double.TryParse(val.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out double th) && th == 0)
 				{

@@ -572,14 +572,14 @@ namespace ACadSharp.IO.DWG
 			this._entityLayer = this._reader.ReadShort();
 			this._entityOptions = (ushort) this._reader.ReadShort();
 
-			byte entityUnknownFlags = 0;
+			byte entityExtraFlags = 0;
 
 			//process extended data
 			if (this.R11Plus && (this._entityFlags & _hasExtraFlags) != 0)
 			{
-				entityUnknownFlags = this._reader.ReadByte();
+				entityExtraFlags = this._reader.ReadByte();
 				
-				if ((entityUnknownFlags & _hasExtendedData) != 0)
+				if ((entityExtraFlags & _hasExtendedData) != 0)
 				{
 					this.readExtendedData();
 				}
@@ -635,7 +635,7 @@ namespace ACadSharp.IO.DWG
 				this._reader.ReadBytes(handleSize);
 			}
 
-			if ((entityUnknownFlags & _hasViewport) != 0)
+			if ((entityExtraFlags & _hasViewport) != 0)
 			{
 				// The viewport word's value is discarded; only its presence matters.
 				this._reader.ReadShort();
@@ -694,7 +694,7 @@ namespace ACadSharp.IO.DWG
 			long end = this._reader.Position + size;
 
 			this._entityExtendedData = new ExtendedDataDictionaryTemplate();
-			List<ExtendedDataRecord> temp = null;
+			List<ExtendedDataRecord> records = null;
 
 			while (this._reader.Position < end)
 			{
@@ -708,20 +708,20 @@ namespace ACadSharp.IO.DWG
 						record = new ExtendedDataString(this._reader.ReadFixedText(length));
 						break;
 					case DxfCode.ExtendedDataRegAppName:
-						short handle = this._reader.ReadShort();
+						short appIdIndex = this._reader.ReadShort();
 						// An APPID index that does not resolve becomes key 0, so all such groups
 						// share one list.
-						var table_id = this.getEntryHandle("APPID", handle).GetValueOrDefault();
+						var table_id = this.getEntryHandle("APPID", appIdIndex).GetValueOrDefault();
 
 						// A repeated application reuses its earlier list through the out
 						// parameter, so its new records are appended there.
-						if (this._entityExtendedData.TryGetValue(table_id, out temp))
+						if (this._entityExtendedData.TryGetValue(table_id, out records))
 						{
 							continue;
 						}
 
-						temp = new List<ExtendedDataRecord>();
-						this._entityExtendedData.Add(table_id, temp);
+						records = new List<ExtendedDataRecord>();
+						this._entityExtendedData.Add(table_id, records);
 
 						continue;
 					case DxfCode.ExtendedDataControlString:
@@ -779,7 +779,7 @@ namespace ACadSharp.IO.DWG
 						return;
 				}
 
-				temp?.Add(record);
+				records?.Add(record);
 			}
 
 			//Go to the end of the xdata for the next entities
@@ -1042,12 +1042,12 @@ namespace ACadSharp.IO.DWG
 		/// <summary>
 		/// All fields are read before any object exists, because the dimension subtype depends on
 		/// the type byte. readCommonEntityData reads nothing from the stream, so calling it
-		/// afterwards does not shift any field. The first short, stored in styleIndex, is looked up
-		/// as a block-record index.
+		/// afterwards does not shift any field. The first short is the index of the dimension's
+		/// block record.
 		/// </summary>
 		private CadTemplate readDimension()
 		{
-			short styleIndex = this._reader.ReadShort();
+			short blockIndex = this._reader.ReadShort();
 			XYZ definitionPoint = this._reader.Read3RawDouble();
 			XYZ middleTextPoint = this.readPlanePoint();
 			XYZ insertionPoint = this.hasOption(1) ? this.readPlanePoint() : XYZ.Zero;
@@ -1075,7 +1075,7 @@ namespace ACadSharp.IO.DWG
 			double textRotation = this.hasOption(1024) ? this._reader.ReadDouble() : 0;
 			XYZ dimNormal = this.hasOption(16384) ? this._reader.Read3RawDouble() : XYZ.AxisZ;
 			// -1 when absent, which getEntryHandle turns into no DIMSTYLE handle.
-			short lineStyle = this.hasOption(32768) ? this._reader.ReadShort() : (short)-1;
+			short dimensionStyleIndex = this.hasOption(32768) ? this._reader.ReadShort() : (short)-1;
 
 			Dimension dimension;
 			// Only the low four bits choose the subtype; 0x21 masks to 1, an aligned dimension.
@@ -1151,8 +1151,8 @@ namespace ACadSharp.IO.DWG
 			dimension.TextRotation = textRotation;
 			dimension.Normal = dimNormal;
 
-			template.BlockHandle = this.getBlockHandle(styleIndex);
-			template.StyleHandle = this.getEntryHandle("DIMSTYLE", lineStyle);
+			template.BlockHandle = this.getBlockHandle(blockIndex);
+			template.StyleHandle = this.getEntryHandle("DIMSTYLE", dimensionStyleIndex);
 
 			return template;
 		}
